@@ -20,6 +20,7 @@ namespace UnityEngine {
 
 		public GameObject(string name) {
 			this.name = name;
+			building = Host.loading;
 			Attach(new Transform());
 			Host.objects.Add(this);
 		}

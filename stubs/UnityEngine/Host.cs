@@ -21,6 +21,7 @@ namespace UnityEngine {
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		static long stamp;
 		internal static string pendingLevel;
+		internal static bool loading;
 		internal static bool mouseDownPending;
 		internal static readonly HashSet<KeyValuePair<Collider, Collider>> ignoredCollisions = new HashSet<KeyValuePair<Collider, Collider>>();
 		internal static event Action resetting;
@@ -57,7 +58,7 @@ namespace UnityEngine {
 			ignoredCollisions.Clear();
 			vibrations = 0;
 			pendingLevel = null;
-			mouseDownPending = false;
+			loading = mouseDownPending = false;
 			Random.rng = new System.Random(0);
 			Time.Reset();
 			Screen.width = 1024;
@@ -91,6 +92,25 @@ namespace UnityEngine {
 			GameObject g = resource as GameObject;
 			if (g != null) g.asset = true;
 			resources[path] = resource;
+		}
+
+		/// <summary>
+		/// Builds a scene as Unity loads one: objects made inside take no messages until the whole
+		/// scene stands, then Awake and OnEnable run on every active one.
+		/// </summary>
+		public static void Scene(Action build) {
+			int first = objects.Count;
+			loading = true;
+			try {
+				build();
+			} finally {
+				loading = false;
+			}
+			GameObject[] made = objects.Skip(first).ToArray();
+			foreach (GameObject g in made) g.building = false;
+			foreach (GameObject g in made)
+				if (!g.destroyed && (g.transform.parent == null || !made.Contains(g.transform.parent.gameObject)))
+					Refresh(g);
 		}
 
 		/// <summary>An empty GameObject that is a resource from the start, so no messages reach what is added to it.</summary>
