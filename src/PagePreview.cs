@@ -10,13 +10,18 @@ public class PagePreview : MonoBehaviour {
 	public UIDraggablePanel myDragPanel;
 
 	ScreenOrientation cOrientation;
+	int shownPage;
 	
 	public void ChangePage() {
 		if (!UIToggle.current.value)
 			return;
 
 		// The toggle name must be "Page" followed by an integer, otherwise int.Parse throws.
-		int newPage = int.Parse(UIToggle.current.name.Replace ("Page", string.Empty));
+		ShowPage(int.Parse(UIToggle.current.name.Replace ("Page", string.Empty)));
+	}
+
+	void ShowPage(int newPage) {
+		shownPage = newPage;
 		
 		// Out-of-range page numbers keep the old texture but still update the text.
 		if (newPage < pages.Length && newPage >= 0) {
@@ -50,11 +55,13 @@ public class PagePreview : MonoBehaviour {
 	}
 
 	public void ArrowLeft() {
-
+		if (shownPage > 0)
+			ShowPage(shownPage - 1);
 	}
 
 	public void ArrowRight() {
-
+		if (shownPage < pages.Length - 1)
+			ShowPage(shownPage + 1);
 	}
 
 }

@@ -113,21 +113,27 @@ public class VRTrackingAndUnlock : MonoBehaviour
     }
 
     public void BuyVRMode () {
-        
+        IAPHandler.OnPurchaseFinished += HandleIAPHandlerOnPurchaseFinished;
+        IAPHandler.MakePurchase(IAPHandler.FULL_UNLOCK);
     }
 
     public void RestorePurchases()
     {
-        
+        IAPHandler.OnRestoreFinished += HandleIAPHandlerOnRestoreFinished;
+        IAPHandler.RestorePurchase(IAPHandler.FULL_UNLOCK);
     }
     
     
     private void HandleIAPHandlerOnRestoreFinished(bool wasSuccessful, string productID) {
-        
+        IAPHandler.OnRestoreFinished -= HandleIAPHandlerOnRestoreFinished;
+        if (wasSuccessful && productID == IAPHandler.FULL_UNLOCK)
+            PurchasedVR();
     }
 
     private void HandleIAPHandlerOnPurchaseFinished(bool wasSuccessful, string productID) {
-        
+        IAPHandler.OnPurchaseFinished -= HandleIAPHandlerOnPurchaseFinished;
+        if (wasSuccessful && productID == IAPHandler.FULL_UNLOCK)
+            PurchasedVR();
     }
 
 
