@@ -14,9 +14,8 @@ public class VRTrackingAndUnlock : MonoBehaviour
     public GameObject[] destroyIfUnlocked;
     
     void OnEnable() {
-        // Set to true unconditionally here, so the scan unlock in Update never runs after this and
-        // the tutorial menu is always shown.
-        unlockedByScanning = true;
+        // Read back as MainController reads it: any saved value but "false" counts as unlocked.
+        unlockedByScanning = PlayerPrefs.GetString("unlockedByScanning", "false") != "false";
         unlockedByPurchase = IAPHandler.IsProductUnlocked("dinobook_fullunlock");
         
         tutorialMenu.SetActive(unlockedByScanning || unlockedByPurchase);
@@ -85,7 +84,7 @@ public class VRTrackingAndUnlock : MonoBehaviour
 
     void UnlockViaScan() {
         unlockedByScanning = true;
-        // Stored as the string "true" in PlayerPrefs; nothing here reads it back.
+        // Stored as the string "true" in PlayerPrefs; OnEnable reads it back.
         PlayerPrefs.SetString("unlockedByScanning", "true");
         PlayerPrefs.Save();
         promptUnlockMenus.SetActive(false);
