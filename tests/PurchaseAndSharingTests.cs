@@ -14,8 +14,6 @@ public class PurchaseAndSharingTests : Fresh {
 	SocialPictureSharing share;
 
 	public PurchaseAndSharingTests() {
-		// Fresh nulls static fields but cannot re-run their initialisers on .NET 10: put the store's product list back.
-		typeof(IAPHandler).GetField("productIDS", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, new[] { Unlock });
 		Launch();
 	}
 
