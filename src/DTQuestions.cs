@@ -591,18 +591,6 @@ public class DTQuestions : MonoBehaviour {
 
 	public static void SetQuestion (string category, int index)
 	{
-		// The record is appended before any checks, so an unknown category, a bad index or an
-		// already answered question is still written, and the file gains one record per call.
-		FileStream fs = File.Open (SAVED_QUESTIONS_PATH, FileMode.Append);
-		BinaryWriter writer = new BinaryWriter (fs);
-		char[] charArr = category.ToCharArray ();
-		writer.Write (charArr.Length);
-		writer.Write (charArr);
-		writer.Write (index);
-		writer.Flush ();
-		writer.Close ();
-		fs.Close ();
-
 		if (!questions.ContainsKey (category)) {
 			Debug.Log (string.Format("Question Category '{0}' not found.", category));
 			return;
@@ -613,6 +601,18 @@ public class DTQuestions : MonoBehaviour {
 			Debug.Log (string.Format("Question Category '{0}' index of {1} not found (has {2})", category, index, qs.Length));
 			return;
 		}
+
+		// The record is appended once the question exists, so an already answered question is
+		// still written, and the file gains one record per call.
+		FileStream fs = File.Open (SAVED_QUESTIONS_PATH, FileMode.Append);
+		BinaryWriter writer = new BinaryWriter (fs);
+		char[] charArr = category.ToCharArray ();
+		writer.Write (charArr.Length);
+		writer.Write (charArr);
+		writer.Write (index);
+		writer.Flush ();
+		writer.Close ();
+		fs.Close ();
 
 		activeQuestion = qs [index];
 		// Already answered questions are not shown again; activeQuestion is cleared so a stray
