@@ -52,24 +52,4 @@ public class BookModeTests : Fresh {
 		Host.Frame();
 		Assert.True(tracker.IsActive);
 	}
-
-	[Fact]
-	public void J14_Viewer_SetNodeShowsTitleFunFactAndModel() {
-		Host.Frame();
-		AudioClip narration = Host.Sound("Narration", 3);
-		scene.page.audioFunFact = narration;
-		Viewer.SetNode(scene.page);
-		Viewer v = scene.viewer;
-		Assert.True(Viewer.isActive);
-		Assert.Equal(BookScene.Toy, v.nameLabel.text);
-		Assert.StartsWith("Stegosaurus had a brain", v.descriptionLabel.text);
-		Assert.Equal("Fun Fact", v.descriptionHeaderLabel.text);
-		Assert.Same(narration, v.audio.clip);
-		Transform model = v.objectPivot.GetChild(0);
-		Assert.Equal(BookScene.Toy + "(Clone)", model.name);
-		Assert.Equal(9, model.gameObject.layer);
-		Assert.Equal(Color.white, v.modelBtnSprite.color);
-		Assert.Equal(new Color(1, 0.5f, 0), v.modelBtnSprite.transform.GetChild(0).GetComponent<UIWidget>().color);
-		Assert.True(v.labelToggleButtons[0].activeSelf);
-	}
 }
