@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
@@ -19,12 +18,6 @@ public class ViewerQuizOptionsTests : Fresh {
 		assets = Path.Combine(dataPath, "StreamingAssets");
 		Directory.CreateDirectory(assets);
 		File.Copy(Path.Combine(Application.streamingAssetsPath, "data.csv"), Path.Combine(assets, "data.csv"));
-		// Fresh's TypeInitializer.Invoke does not rerun a static constructor on .NET, so the question bank is rebuilt here.
-		DynamicMethod cctor = new DynamicMethod("cctor", null, null, typeof(DTQuestions), true);
-		ILGenerator il = cctor.GetILGenerator();
-		il.Emit(OpCodes.Call, typeof(DTQuestions).TypeInitializer);
-		il.Emit(OpCodes.Ret);
-		cctor.Invoke(null, null);
 		Launch();
 	}
 
