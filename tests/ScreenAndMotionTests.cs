@@ -312,4 +312,140 @@ public class ScreenAndMotionTests : Fresh {
 		Host.Seconds(1);
 		Assert.Equal(Vector3.one * 2, grower.localScale);
 	}
+
+	[Fact]
+	public void Resize_WidgetWidthsTruncateOrRound_HeightCanFollowWidth_AndPanelsWinButOnlyResizeWhenClipping() {
+		UISprite cut = null, round = null, both = null;
+		Transform flat = null, graphic = null;
+		Host.Scene(() => {
+			Add<UIRoot>("UI Root");
+			cut = Add<UISprite>("Cut");
+			ResizeByScreen r = cut.gameObject.AddComponent<ResizeByScreen>();
+			r.scaleWidth = true; r.percentWidth = 0.65f;
+			round = Add<UISprite>("Round");
+			ResizeByScreenHeightByWidth h = round.gameObject.AddComponent<ResizeByScreenHeightByWidth>();
+			h.scaleWidth = true; h.percentWidth = 0.65f;
+			both = Add<UISprite>("Both");
+			both.gameObject.AddComponent<UIPanel>().clipRange = new Vector4(1, 2, 3, 4);
+			both.gameObject.AddComponent<ResizeByScreen>().scaleWidth = true;
+			r = Add<ResizeByScreen>("Flat");
+			r.scaleWidth = r.setHeightToWidth = true; r.percentWidth = 0.5f;
+			flat = r.transform;
+			graphic = Add<ScaleGraphic>("Graphic").transform;
+			graphic.localScale = new Vector3(2, 1, 1);
+		});
+		Host.Frame();
+		Assert.Equal(new[] { 665, 666, 100 }, new[] { cut.width, round.width, both.width });
+		Assert.Equal(new Vector4(1, 2, 3, 4), both.GetComponent<UIPanel>().clipRange);
+		Assert.Equal(new Vector3(512, 1, 512), flat.localScale);
+		Assert.Equal(new Vector3(1024, 512, 512), graphic.localScale);
+		graphic.GetComponent<ScaleGraphic>().setScale = 0.5f;
+		Host.Frame();
+		Assert.Equal(new Vector3(512, 256, 256), graphic.localScale);
+	}
+
+	[Fact]
+	public void ObjectCycle_WrapsToTheFirst_AndAClickDismissesItBackToTheStart() {
+		ObjectCycle cycle = Scene(() => {
+			ObjectCycle c = Add<ObjectCycle>("Cycle");
+			c.CycleObjects = new[] { Obj("A"), Obj("B") };
+			c.dismissOnClick = true;
+			return c;
+		});
+		System.Func<bool[]> shown = () => System.Array.ConvertAll(cycle.CycleObjects, g => g.activeSelf);
+		Host.Seconds(2.1f);
+		Assert.Equal(new[] { true, false }, shown());
+		Host.Seconds(1);
+		cycle.SendMessage("OnClick", null);
+		Assert.False(cycle.gameObject.activeSelf);
+		cycle.gameObject.SetActive(true);
+		Assert.Equal(new[] { true, false }, shown());
+	}
+
+	[Fact]
+	public void TapMeHints_StayDismissedAfterTheSceneReloads() {
+		System.Func<bool, GameObject[]> build = active => Scene(() => {
+			TapMeBookMode t = Add<TapMeBookMode>("Tap Hints");
+			GameObject[] h = { Obj("Cover", null, active), Obj("Book", null, active), Obj("Toy", null, active) };
+			t.coverTapMe = h[0];
+			t.bookTapMes = new[] { h[1] };
+			t.digitalToyTapMes = new[] { h[2] };
+			return h;
+		});
+		Assert.All(build(false), g => Assert.True(g.activeSelf));
+		TapMeBookMode.i.CoverTapped();
+		TapMeBookMode.i.BookTapped();
+		TapMeBookMode.i.DigitalToyTapped();
+		Application.LoadLevel("Book");
+		Host.Frame();
+		Assert.All(build(true), g => Assert.False(g.activeSelf));
+	}
+
+	[Fact]
+	public void PagePreview_ArrowsStepWithinThePages_UncheckedTogglesAreIgnored_AndTurningResetsThePanel() {
+		BuildPreviewAndSlider();
+		preview.gameObject.SetActive(true);
+		pageToggles[1].value = true;
+		preview.ArrowRight();
+		preview.ArrowRight();
+		Assert.Same(preview.pages[2], shownPage);
+		preview.ArrowLeft();
+		Assert.Same(preview.pages[1], shownPage);
+		preview.ArrowLeft();
+		preview.ArrowLeft();
+		Assert.Equal("Line up this image to the front cover of your book!", preview.textLabel.text);
+		pageToggles[1].value = false;
+		Assert.Same(preview.pages[0], shownPage);
+		preview.myDragPanel.transform.localPosition = Vector3.one;
+		Host.SetScreen(768, 1024);
+		Host.Frame();
+		Assert.Equal(Vector3.zero, preview.myDragPanel.transform.localPosition);
+	}
+
+	[Fact]
+	public void MiniSlider_DragsOnlyInTheStrip_ClampsAtTheEnds_AndArrowsStepFromTheLastSnap() {
+		BuildPreviewAndSlider();
+		Transform strip = slider.slideObject.transform;
+		Assert.Equal(new[] { Color.gray, Color.white }, arrows);
+		FingerGestures.Drag(new Vector2(900, 200), new Vector2(0, 200));
+		Assert.Equal(0f, strip.localPosition.x);
+		FingerGestures.Drag(new Vector2(1000, 40), new Vector2(0, 40));
+		Assert.Equal(-875f, strip.localPosition.x);
+		Assert.Equal(new[] { Color.white, Color.gray }, arrows);
+		slider.SendMessage("SlideLeft", null);
+		Host.Seconds(0.3f);
+		Assert.Equal(-750f, strip.localPosition.x);
+		Assert.Equal(new[] { Color.white, Color.white }, arrows);
+		FingerGestures.Drag(new Vector2(0, 40), new Vector2(900, 40));
+		Assert.Equal(0f, strip.localPosition.x);
+		slider.SendMessage("SlideRight", null);
+		Host.Seconds(0.3f);
+		Assert.Equal(-125f, strip.localPosition.x);
+		slider.SendMessage("SlideLeft", null);
+		Assert.Equal(new[] { Color.gray, Color.white }, arrows);
+	}
+
+	[Fact]
+	public void Motion_ScanlineTurnsAtBothEnds_AndAnimationsArePickedAgainFromTheWholeList() {
+		string[] names = { "Idle", "Look", "Roar" };
+		PauseScanline scan = null;
+		Animation anim = null;
+		Host.Scene(() => {
+			scan = Add<PauseScanline>("Scanline");
+			scan.line = Obj("Line", scan.transform).transform;
+			scan.range = 10;
+			anim = Anim(Obj("Random"), names);
+			anim.gameObject.AddComponent<RandomizeAnimations>().animationList = names;
+		});
+		var seen = new SortedSet<string>();
+		float top = 0;
+		for (int k = 0; k < 900; k++) {
+			Host.Frame();
+			top = System.Math.Max(top, scan.line.localPosition.y);
+			foreach (AnimationState s in anim)
+				if (s.time > 0 && s.time < 0.05f) seen.Add(s.name);
+		}
+		Assert.Equal(15f, top);
+		Assert.Equal(new SortedSet<string>(names), seen);
+	}
 }
