@@ -74,7 +74,7 @@ namespace UnityEngine {
 			t.localPosition = position ?? s.position;
 			t.localRotation = rotation ?? s.rotation;
 			t.localScale = s.localScale;
-			copy.building = false;
+			foreach (Transform x in t.Subtree()) x.gameObject.building = false;
 			Host.Refresh(copy);
 			return map[original];
 		}
