@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
@@ -21,8 +22,17 @@ public abstract class Fresh : IDisposable {
 			if (t.ContainsGenericParameters) continue;
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
-			if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
+			if (t.TypeInitializer != null) Rerun(t.TypeInitializer);
 		}
+	}
+
+	/// <summary>Runs a type initializer again; ConstructorInfo.Invoke does nothing once the type is initialised (.NET 10).</summary>
+	static void Rerun(ConstructorInfo initializer) {
+		DynamicMethod m = new DynamicMethod("rerun", null, Type.EmptyTypes, initializer.Module, true);
+		ILGenerator il = m.GetILGenerator();
+		il.Emit(OpCodes.Call, initializer);
+		il.Emit(OpCodes.Ret);
+		m.Invoke(null, null);
 	}
 
 	public virtual void Dispose() {
