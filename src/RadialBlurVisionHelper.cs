@@ -41,6 +41,7 @@ public class RadialBlurVisionHelper : MonoBehaviour {
 	
 	IEnumerator StartRB() {
 		rbActive = true;
+		rbScript.enabled = true;
 		float cTimer = rbTime;
 		
 		while(cTimer > 0) {

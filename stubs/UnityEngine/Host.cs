@@ -42,6 +42,9 @@ namespace UnityEngine {
 		public static readonly List<string> movies = new List<string>();
 		public static int vibrations;
 
+		/// <summary>The materials blitted in the last frame's rendering, in order; null for a straight copy.</summary>
+		public static readonly List<Material> blits = new List<Material>();
+
 		/// <summary>Clears every object, timer and setting, as a fresh start of the player.</summary>
 		public static void Reset() {
 			foreach (GameObject g in objects) g.destroyed = true;
@@ -55,6 +58,7 @@ namespace UnityEngine {
 			later.Clear();
 			exceptions.Clear();
 			movies.Clear();
+			blits.Clear();
 			ignoredCollisions.Clear();
 			vibrations = 0;
 			pendingLevel = null;
@@ -177,6 +181,7 @@ namespace UnityEngine {
 			}
 			foreach (Component c in Live())
 				if (c.started && c.isOn) Send(c, "LateUpdate");
+			blits.Clear();
 			foreach (Camera cam in Live().OfType<Camera>().Where(c => c.isOn).ToArray())
 				foreach (Component c in cam.gameObject.components.ToArray())
 					if (c is MonoBehaviour && c.isOn)

@@ -103,6 +103,12 @@ namespace UnityEngine {
 			get { return States().Values.Any(s => s.playing && (s.clip.wrapMode == WrapMode.Loop || s.time < s.length)); }
 		}
 
+		/// <summary>Whether the named clip is the one playing.</summary>
+		public bool IsPlaying(string name) {
+			AnimationState s = this[name];
+			return s != null && s.playing && (s.clip.wrapMode == WrapMode.Loop || s.time < s.length);
+		}
+
 		public bool Play() { return m_Clip != null && Play(m_Clip.name); }
 
 		/// <summary>Stops the others and starts the clip from the beginning; false for an unknown name.</summary>
@@ -280,11 +286,11 @@ namespace UnityEngine {
 
 	public sealed class RenderTexture : Texture { }
 
-	/// <summary>The renderer is not rebuilt: nothing is drawn.</summary>
+	/// <summary>The renderer is not rebuilt: nothing is drawn; each blit's material is kept for the host (null for a straight copy).</summary>
 	public static class Graphics {
-		public static void Blit(Texture source, RenderTexture dest) { }
-		public static void Blit(Texture source, RenderTexture dest, Material mat) { }
-		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { }
+		public static void Blit(Texture source, RenderTexture dest) { Host.blits.Add(null); }
+		public static void Blit(Texture source, RenderTexture dest, Material mat) { Host.blits.Add(mat); }
+		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { Host.blits.Add(mat); }
 		public static void DrawTexture(Rect screenRect, Texture texture) { }
 	}
 }
