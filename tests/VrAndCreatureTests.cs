@@ -37,6 +37,7 @@ public class VrAndCreatureTests : Fresh {
 		cam = book.arCamera;
 		book.uiCamera.transform.rotation = Quaternion.identity;
 		book.uiCamera.transform.position = new Vector3(0, 200, -1.7320508f);
+		book.viewer.transform.position = new Vector3(0, -500, 0);
 		AudioClip sound = Host.Sound("Sound", 1);
 		Host.Scene(() => {
 			rig = Obj("Camera Rig");
