@@ -59,7 +59,7 @@ public static class GoogleIAB {
 		};
 	}
 
-	/// <summary>Test only: the store reports this product as bought, at this price.</summary>
+	/// <summary>Test only: the store reports this product as bought.</summary>
 	public static void MarkOwned(string productId) { owned.Add(productId); }
 
 	/// <summary>Host: the price the store lists for a product.</summary>

@@ -100,13 +100,17 @@ namespace UnityEngine {
 		public IEnumerator GetEnumerator() { return States().Values.ToList().GetEnumerator(); }
 
 		public bool isPlaying {
-			get { return States().Values.Any(s => s.playing && (s.clip.wrapMode == WrapMode.Loop || s.time < s.length)); }
+			get { return States().Values.Any(Playing); }
 		}
 
 		/// <summary>Whether the named clip is the one playing.</summary>
 		public bool IsPlaying(string name) {
 			AnimationState s = this[name];
-			return s != null && s.playing && (s.clip.wrapMode == WrapMode.Loop || s.time < s.length);
+			return s != null && Playing(s);
+		}
+
+		static bool Playing(AnimationState s) {
+			return s.playing && (s.clip.wrapMode == WrapMode.Loop || s.time < s.length);
 		}
 
 		public bool Play() { return m_Clip != null && Play(m_Clip.name); }
