@@ -35,6 +35,7 @@ public abstract class Fresh : IDisposable {
 	}
 
 	public virtual void Dispose() {
+		if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
 		Assert.Empty(Host.exceptions);
 	}
 }
