@@ -101,7 +101,7 @@ namespace UnityEngine {
 		static void CopyFields(object src, object dst, Dictionary<Object, Object> map) {
 			for (Type t = src.GetType(); t != null && t != typeof(Component) && t != typeof(object); t = t.BaseType) {
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (f.IsNotSerialized || f.IsInitOnly) continue;
+					if (f.IsInitOnly || Attribute.IsDefined(f, typeof(NonSerializedAttribute))) continue;
 					if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
 					if (!Serializable(f.FieldType)) continue;
 					f.SetValue(dst, CopyValue(f.GetValue(src), map));
@@ -114,7 +114,7 @@ namespace UnityEngine {
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
 			if (t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
 			if (typeof(Delegate).IsAssignableFrom(t) || (t.Namespace ?? string.Empty).StartsWith("System")) return false;
-			return t.IsSerializable;
+			return Attribute.IsDefined(t, typeof(SerializableAttribute));
 		}
 
 		static object CopyValue(object v, Dictionary<Object, Object> map) {
