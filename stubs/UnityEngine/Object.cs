@@ -67,7 +67,6 @@ namespace UnityEngine {
 			var pairs = new List<KeyValuePair<Component, Component>>();
 			GameObject copy = CopyTree(source, map, pairs);
 			copy.name = source.name + "(Clone)";
-			copy.building = true;
 			foreach (var pair in pairs)
 				CopyFields(pair.Key, pair.Value, map);
 			Transform t = copy.transform, s = source.transform;
