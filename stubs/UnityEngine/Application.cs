@@ -72,7 +72,7 @@ namespace UnityEngine {
 
 		/// <summary>Progress grows over four frames; the scene changes when it is done.</summary>
 		public static AsyncOperation LoadLevelAsync(string name) {
-			AsyncOperation op = new AsyncOperation { step = 0.25f };
+			AsyncOperation op = new AsyncOperation();
 			op.onDone = () => {
 				Host.pendingLevel = name;
 			};

@@ -107,7 +107,6 @@ namespace UnityEngine {
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
 	public class AsyncOperation : YieldInstruction {
-		internal float step = 1f;
 		float m_Progress;
 
 		public float progress { get { return m_Progress; } internal set { m_Progress = value; } }

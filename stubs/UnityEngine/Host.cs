@@ -164,7 +164,7 @@ namespace UnityEngine {
 			foreach (IEngineTick t in Live().Where(c => c.isOn).OfType<IEngineTick>())
 				t.Tick(Time.deltaTime);
 			foreach (AsyncOperation op in operations.ToArray()) {
-				op.progress = Math.Min(1f, op.progress + op.step);
+				op.progress = Math.Min(1f, op.progress + 0.25f);
 				if (op.isDone) {
 					operations.Remove(op);
 					op.onDone();
