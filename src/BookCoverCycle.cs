@@ -115,12 +115,17 @@ public class BookCoverCycle : MonoBehaviour, ITrackableEventHandler {
 	
 	void OnTrackingFound()
 	{
-        Show();
+        // A model already shown on this target is kept when the status only moves between found
+        // states.
+        if (activeCycle == null || activeCycle.transform.parent != transform)
+            Show();
         
         NGUITools.PlaySound(trackingBoop, 1f);
         
-        // Subscriptions pair with OnTrackingLost. A second found without a lost in between
-        // subscribes twice.
+        // Subscriptions pair with OnTrackingLost; removing first keeps a second found without a
+        // lost in between from subscribing twice.
+        FingerGestures.OnPinchMove -= HandleFingerGesturesOnPinchMove;
+        FingerGestures.OnDragMove -= HandleFingerGesturesOnDragMove;
         FingerGestures.OnPinchMove += HandleFingerGesturesOnPinchMove;
         FingerGestures.OnDragMove += HandleFingerGesturesOnDragMove;
         if (myTapMe != null)

@@ -165,8 +165,8 @@ public class DataNode : MonoBehaviour , ITrackableEventHandler {
 	public bool forceOff;
 	AudioClip trackingBoop;
 	/// <summary>
-	/// A page with startWith Video spawns nothing, so watchedPrefab stays null and the transform
-	/// steps below would throw.
+	/// A page with startWith Video spawns nothing, so watchedPrefab stays null and only the collider
+	/// and TapMe are switched on.
 	/// </summary>
 	void OnTrackingFound(){
 		NGUITools.PlaySound(trackingBoop, 1f);
@@ -207,14 +207,18 @@ public class DataNode : MonoBehaviour , ITrackableEventHandler {
 		}
 		// Reparenting to the target after placing it keeps the prefab at identity relative to the
 		// page; scale is reset so each find starts at 1.
-		watchedPrefab.transform.position = transform.position;
-		watchedPrefab.transform.rotation = transform.rotation;
-		watchedPrefab.transform.parent = transform;
-		watchedPrefab.transform.localScale = Vector3.one;
-		// Unsubscribed in OnTrackingLost; two finds without a loss in between add the handler
-		// twice and double the gesture effect.
-		FingerGestures.OnPinchMove += HandleFingerGesturesOnPinchMove;
-		FingerGestures.OnDragMove += HandleFingerGesturesOnDragMove;
+		if(watchedPrefab != null){
+			watchedPrefab.transform.position = transform.position;
+			watchedPrefab.transform.rotation = transform.rotation;
+			watchedPrefab.transform.parent = transform;
+			watchedPrefab.transform.localScale = Vector3.one;
+			// Removed first so that finds without a loss in between subscribe once; unsubscribed
+			// in OnTrackingLost.
+			FingerGestures.OnPinchMove -= HandleFingerGesturesOnPinchMove;
+			FingerGestures.OnDragMove -= HandleFingerGesturesOnDragMove;
+			FingerGestures.OnPinchMove += HandleFingerGesturesOnPinchMove;
+			FingerGestures.OnDragMove += HandleFingerGesturesOnDragMove;
+		}
 		collider.enabled = true;
 		// Runs on every find to free assets left by a destroyed prefab.
 		Resources.UnloadUnusedAssets();

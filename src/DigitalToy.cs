@@ -239,9 +239,8 @@ public class DigitalToy : MonoBehaviour, ITrackableEventHandler {
 
 		//add self to pool
 		if(activeToys == null) activeToys = new List<DigitalToy>();
-		// Added on every find and removed once per loss; two finds in a row would list this toy
-		// twice.
-		activeToys.Add(this);
+		// Listed once however many finds come before a loss.
+		if(!activeToys.Contains(this)) activeToys.Add(this);
 
 		mToy.SetActive(true);
 

@@ -150,6 +150,7 @@ public class BookModeTests : Fresh {
 		DataNode page2 = Page("Page 2", DataNode.FirstItem.Model);
 		Host.Frame();
 		scene.pageTarget.SetStatus(S.DETECTED);
+		scene.pageTarget.SetStatus(S.TRACKED);
 		Transform toy = scene.pageTarget.transform.Find(BookScene.Toy + "(Clone)");
 		GameObject tapMe = scene.pageTarget.transform.Find("TapMe").gameObject;
 		Assert.True(tapMe.activeSelf && scene.page.collider.enabled);
@@ -171,6 +172,8 @@ public class BookModeTests : Fresh {
 		Assert.False(toy.audio.isPlaying || dust.isPlaying || tapMe.activeSelf || scene.page.collider.enabled);
 		Assert.Equal(DataNode.TRACKING_NONE, DataNode.isTracking);
 		Assert.Equal(Vector3.zero, scene.pageTarget.transform.position);
+		FingerGestures.Pinch(center, center, Screen.width);
+		Assert.Equal(0.25f, toy.localScale.x, 3);
 
 		scene.pageTarget.SetStatus(S.EXTENDED_TRACKED);
 		Assert.Same(toy, Shown(scene.page));
@@ -188,6 +191,11 @@ public class BookModeTests : Fresh {
 		page2.forceOn = true;
 		Host.Frame();
 		Assert.Equal(DataNode.TRACKING_TOY, DataNode.isTracking);
+
+		DataNode video = Page("Video page", DataNode.FirstItem.Video);
+		Host.Frame();
+		Track(video, true);
+		Assert.True(video.transform.Find("TapMe").gameObject.activeSelf && video.collider.enabled);
 	}
 
 	[Fact]
@@ -236,8 +244,11 @@ public class BookModeTests : Fresh {
 		BookCoverCycle cover = Cover();
 		Host.Frame();
 		Track(cover, true);
-		Assert.Equal("P(Clone)", Shown(cover).name);
+		Transform first = Shown(cover);
+		cover.GetComponent<TrackableBehaviour>().SetStatus(S.EXTENDED_TRACKED);
+		Assert.Equal("P(Clone)", first.name);
 		Host.Frame();
+		Assert.Same(first, Shown(cover));
 		Assert.True(cover.transform.Find("TapMe").gameObject.activeSelf && scene.trackingMenu.activeSelf);
 		Assert.False(scene.resetButton.activeSelf);
 		cover.Next();
@@ -255,6 +266,7 @@ public class BookModeTests : Fresh {
 		Assert.False(shown);
 		Assert.Equal(1, cover.transform.childCount);
 		Assert.False(BookCoverCycle.isTracking || cover.transform.Find("TapMe").gameObject.activeSelf);
+		FingerGestures.Pinch(center, center, Screen.width);
 		Track(cover, true);
 		Assert.Equal("T(Clone)", Shown(cover).name);
 		cover.Next();
@@ -267,6 +279,7 @@ public class BookModeTests : Fresh {
 		Host.Frame();
 		Track(side, true);
 		Track(mid, true);
+		mid.GetComponent<TrackableBehaviour>().SetStatus(S.EXTENDED_TRACKED);
 		Host.Frame();
 		Assert.Equal(new[] { side, mid }, DigitalToy.activeToys);
 		Assert.Same(mid, DigitalToy.NearestToyToCenter());
@@ -433,6 +446,15 @@ public class BookModeTests : Fresh {
 		Assert.StartsWith("Triceratops had", scene.page.funFact);
 		Assert.Equal("Dinosaurs", scene.page.nodeInfo.category);
 		Assert.Equal("Triceratops", scene.page.nodeInfo.subCategory);
+
+		string assets = Path.Combine(dataPath, "Assets");
+		Directory.CreateDirectory(assets);
+		File.WriteAllText(Path.Combine(assets, "data.csv"), "Body=Tail=Balance\n\n=Horns\nBones=Skull=Heavy\n");
+		Host.streamingAssetsPath = assets;
+		NodeInfo.PopulateDictionary();
+		Assert.True(NodeInfo.ready);
+		Assert.Equal(new[] { "Tail" }, NodeInfo.nodes["Body"].Keys);
+		Assert.Equal("Heavy", NodeInfo.nodes["Bones"]["Skull"]);
 	}
 
 	[Fact]
