@@ -20,7 +20,7 @@ public class NodeInfo{
 		//Read data from file
 		string path = Path.Combine(Application.streamingAssetsPath, "data.csv");
 		StringReader reader;
-		if(!path.Contains(":/")){
+		if(!path.Contains("://")){
 			reader = new StringReader(File.ReadAllText(path));
 		}else{
 			WWW www = new WWW(path);
@@ -63,7 +63,7 @@ public class NodeInfo{
 			}
 
 			//subcateogry nodes
-			if(nodeArr[1] != string.Empty && !nodes[category].ContainsKey(nodeArr[1])){
+			if(nodeArr.Length > 2 && nodeArr[1] != string.Empty && !nodes[category].ContainsKey(nodeArr[1])){
 				nodes[category].Add(nodeArr[1], nodeArr[2]);
 			}
 		}

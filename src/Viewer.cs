@@ -274,6 +274,8 @@ public class Viewer : MonoBehaviour
     {
         UISprite sprite = audioPlaybackButton.GetComponentInChildren<UISprite>();
         sprite.color = Color.green * 0.2f + Color.white * 0.8f;
+        // Taken before OnPlayVoiceover ducks them, so a model spawned later is not raised.
+        AudioSource[] duckedSources = objectPivot.GetComponentsInChildren<AudioSource>();
         
         float start = Time.realtimeSinceStartup;
 
@@ -308,11 +310,12 @@ public class Viewer : MonoBehaviour
             yield return null;
         }
         
-        // Reverses the 0.1 ducking from OnPlayVoiceover. This runs even when the loop ends because
-        // narration restarted.
-        foreach (AudioSource source in objectPivot.GetComponentsInChildren<AudioSource>())
+        // Reverses the 0.1 ducking from OnPlayVoiceover on the sources it ducked that still exist.
+        // This runs even when the loop ends because narration restarted.
+        foreach (AudioSource source in duckedSources)
         {
-            source.volume *= 10f;
+            if (source != null)
+                source.volume *= 10f;
         }
     }
     
@@ -445,7 +448,7 @@ public class Viewer : MonoBehaviour
                 activeNode.videoName = "Videos/" + activeNode.videoName + ".m4v";
             }
 
-            if (Application.streamingAssetsPath.Contains(":/"))
+            if (Application.streamingAssetsPath.Contains("://"))
             {
                 yield return StartCoroutine(CopyVideoCo());
             }
@@ -461,9 +464,10 @@ public class Viewer : MonoBehaviour
         string oldPath = activeNode.videoName;
         string newPath = System.IO.Path.Combine(Application.persistentDataPath, oldPath);
         
-        // A copy left by an earlier run is reused. In that case videoName stays relative.
+        // A copy left by an earlier run is reused.
         if (System.IO.File.Exists(newPath) == true)
         {
+            activeNode.videoName = newPath;
             yield break;
         }
 

@@ -147,6 +147,11 @@ public class ViewerQuizOptionsTests : Fresh {
 		Assert.False(v.audio.isPlaying);
 		Host.Seconds(1);
 		Assert.Equal(1f, model.volume, 4);
+
+		Send(v, "OnPlayVoiceover");
+		Send(v, "OnSelectModel");
+		Host.Seconds(4);
+		Assert.Equal(1f, shown.audio.volume, 4);
 	}
 
 	[Fact]
