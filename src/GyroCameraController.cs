@@ -51,7 +51,7 @@ public class GyroCameraController : MonoBehaviour
 	private void CheckFingerHit (int fingerIndex, Vector2 fingerPos)
 	{
 		RaycastHit rayHit;
-		bool didHit = Physics.Raycast (UICamera.mainCamera.ScreenPointToRay (Input.mousePosition), out rayHit);
+		bool didHit = Physics.Raycast (UICamera.mainCamera.ScreenPointToRay (fingerPos), out rayHit);
 		if (didHit && rayHit.collider == dPadDongle.transform.parent.collider) {
 			activeFingerIndex = fingerIndex;
 			FingerGestures.OnFingerDown -= CheckFingerHit;

@@ -60,9 +60,7 @@ public class LandingScreen : MonoBehaviour
 		float start = panels.positionByX;
 		iTween.ValueTo (gameObject, iTween.Hash ("from", start, "to", pageIndex, "time", tweenTime,
 			"onupdatetarget", gameObject, "onupdate", "TweenPanels", "easetype", iTween.EaseType.spring));
-		while (rat < 1f) {
-			yield return null;
-		}
+		yield return new WaitForSeconds (tweenTime);
 		rat = 0f;
 		panels.positionByX = pageIndex;
 		backgroundParalax.positionByX = pageIndex * 0.25f;

@@ -4,6 +4,7 @@ public class RandomizeAnimations : MonoBehaviour {
 	public string[] animationList;
 	
 	void OnEnable(){
+		CancelInvoke("NewAnim");
 		NewAnim();
 	}
 	

@@ -11,10 +11,10 @@ public class Rotate : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		// Each axis turns separately in local space, scaled by frame time; rotDegree is passed
-		// directly as the angle.
-		gameObject.transform.RotateAroundLocal(Vector3.right, rotDegree.x * Time.deltaTime);
-		gameObject.transform.RotateAroundLocal(Vector3.up, rotDegree.y * Time.deltaTime);
-		gameObject.transform.RotateAroundLocal(Vector3.forward, rotDegree.z * Time.deltaTime);
+		// Each axis turns separately in local space, scaled by frame time; rotDegree is in degrees
+		// per second and RotateAroundLocal takes radians.
+		gameObject.transform.RotateAroundLocal(Vector3.right, rotDegree.x * Mathf.Deg2Rad * Time.deltaTime);
+		gameObject.transform.RotateAroundLocal(Vector3.up, rotDegree.y * Mathf.Deg2Rad * Time.deltaTime);
+		gameObject.transform.RotateAroundLocal(Vector3.forward, rotDegree.z * Mathf.Deg2Rad * Time.deltaTime);
 	}
 }

@@ -41,9 +41,8 @@ public class ScaleAssets : MonoBehaviour {
 		
 		while( percentile < 1 ) {
 			percentile = (Time.timeSinceLevelLoad - startTime)/scaleUpTime;
-			// Eases in quadratically; dividing by scaleUpTime again makes the curve reach 1 sooner
-			// than scaleUpTime unless that time is 1.
-			percentile = percentile * percentile/scaleUpTime;
+			// Eases in quadratically, reaching 1 after scaleUpTime.
+			percentile = percentile * percentile;
 			
 			foreach(GameObject go in scaleObjects) {
 				go.transform.localScale = percentile * scales[go];

@@ -57,7 +57,10 @@ public class ScreenAndMotionTests : Fresh {
 		Assert.Equal(0f, land.panels.transform.localPosition.x);
 
 		land.ShowMain();
-		Host.Seconds(0.4f);
+		for (int f = 0; f < 24; f++) {
+			Host.Frame();
+			Assert.True(land.panels.positionByX > 0);
+		}
 		Assert.Equal(1024f, land.panels.transform.localPosition.x);
 		Assert.Equal(256f, land.backgroundParalax.transform.localPosition.x);
 
@@ -262,7 +265,7 @@ public class ScreenAndMotionTests : Fresh {
 			p.rotateAmount = new Vector3(0, 90, 0);
 			planet = p.transform;
 			Rotate r = Add<Rotate>("Spinner");
-			r.rotDegree = new Vector3(0, Mathf.PI / 2, 0);
+			r.rotDegree = new Vector3(0, 90, 0);
 			spinner = r.transform;
 			random = Anim(Obj("Random"), "Idle", "Look");
 			random.gameObject.AddComponent<RandomizeAnimations>().animationList = new[] { "Idle", "Look" };

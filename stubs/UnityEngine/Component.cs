@@ -83,6 +83,10 @@ namespace UnityEngine {
 		public void InvokeRepeating(string methodName, float time, float repeatRate) {
 			Host.invokes.Add(new Host.Invocation { owner = this, method = methodName, at = Time.time + time, repeat = repeatRate });
 		}
+
+		public void CancelInvoke(string methodName) {
+			Host.invokes.RemoveAll(inv => inv.owner == this && inv.method == methodName);
+		}
 	}
 
 	public class YieldInstruction { }
