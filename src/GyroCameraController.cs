@@ -163,6 +163,8 @@ public class GyroCameraController : MonoBehaviour
 		GyroButton.SetActive (false);
 		FingerGestures.OnFingerMove -= CheckFingerMove;
 		FingerGestures.OnFingerUp -= CheckFingerUp;
+		FingerGestures.OnFingerDown -= CheckFingerHit;
+		FingerGestures.OnFingerDown += CheckFingerHit;
 		ResetDPadDongle ();
 	}
 

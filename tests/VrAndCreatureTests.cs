@@ -198,6 +198,11 @@ public class VrAndCreatureTests : Fresh {
 		Assert.True(VRTracking.isTracking);
 		target.SetStatus(TrackableBehaviour.Status.NOT_FOUND);
 		Assert.False(VRTracking.isTracking);
+
+		FingerGestures.FingerDown(1, padAt);
+		pad.gameObject.SendMessage("EnableGyro");
+		FingerGestures.FingerDown(2, padAt);
+		Assert.Equal(Color.green, pad.dPadBackground.color);
 	}
 
 	[Fact]
