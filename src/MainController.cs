@@ -24,15 +24,15 @@ public class MainController : MonoBehaviour {
 
 	
 	/// <summary>
-	/// True while anything is tracked: the cover cycle, any DataNode state (nonzero) or a digital
-	/// toy.
+	/// True while anything is tracked: the cover cycle, any DataNode state but TRACKING_NONE, or a
+	/// digital toy.
 	/// </summary>
 	public static bool isTracking {
 		get {
 			if(BookCoverCycle.isTracking)
 				return true;
 
-			if (DataNode.isTracking != 0)
+			if (DataNode.isTracking != DataNode.TRACKING_NONE)
 				return true;
 
 			if (DigitalToy.isTracking)
@@ -157,7 +157,7 @@ public class MainController : MonoBehaviour {
 				menu_Tracking.SetActive (false);
 
 		} else {
-			resetAnimButton.SetActive(DataNode.isTracking != 0);
+			resetAnimButton.SetActive(DataNode.isTracking != DataNode.TRACKING_NONE);
 			
 			// enable tracking menu
 			if (!menu_Tracking.activeSelf)
@@ -168,8 +168,8 @@ public class MainController : MonoBehaviour {
 		}
 
 		if (menu_Tracking.activeSelf) {
-			// The labels toggle shows only when DataNode.isTracking is exactly 1.
-			toggleLabelsButton.SetActive(DataNode.isTracking == 1);
+			// The labels toggle shows only when DataNode.isTracking is exactly TRACKING_TOY.
+			toggleLabelsButton.SetActive(DataNode.isTracking == DataNode.TRACKING_TOY);
 		}
 
 	}
@@ -209,12 +209,12 @@ public class MainController : MonoBehaviour {
 	public void ResetAnimation() {
 
 		// check for platter
-		if (DataNode.isTracking == 3 || DataNode.isTracking == 2) {
+		if (DataNode.isTracking == DataNode.TRACKING_BOTH || DataNode.isTracking == DataNode.TRACKING_PLATTER) {
 			DataNode.RespawnPlatter ();
 		}
 		
 		// check for toys
-		if (DataNode.isTracking == 3 || DataNode.isTracking == 1) {
+		if (DataNode.isTracking == DataNode.TRACKING_BOTH || DataNode.isTracking == DataNode.TRACKING_TOY) {
 			DataNode.ResetToyRotScale ();
 		}
 	}
