@@ -134,8 +134,6 @@ public class DigitalToy : MonoBehaviour, ITrackableEventHandler {
 	public IEnumerator HideChild(){
 		float startTime = Time.realtimeSinceStartup;
 		float elapsed = 0;
-		startTime = Time.realtimeSinceStartup;
-		elapsed = 0;
 		float startScale = mChild.transform.localScale.x;
 		while(elapsed < 1){
 			mChild.transform.localScale = Vector3.Lerp(Vector3.one * startScale, Vector3.one * 0.5f, elapsed);
@@ -175,8 +173,6 @@ public class DigitalToy : MonoBehaviour, ITrackableEventHandler {
 		}
 		float startTime = Time.realtimeSinceStartup;
 		float elapsed = 0;
-		startTime = Time.realtimeSinceStartup;
-		elapsed = 0;
 		while(elapsed < 1){
 			cullChamberLid.transform.localScale = Vector3.one.WithX(1 - elapsed);
 			elapsed = (Time.realtimeSinceStartup - startTime) / timeToClose;

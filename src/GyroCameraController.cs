@@ -15,7 +15,7 @@ public class GyroCameraController : MonoBehaviour
 	public VRModeInput vrInput;
 	private bool isTwisting;
 	public UIWidget dPadBackground;
-	public UnityEngine.GameObject[] overrideVRObjects;
+	public GameObject[] overrideVRObjects;
 	public UISlider zoomSlider;
 	public GameObject lookAroundPrompt;
 	public GameObject lookAroundPromptDeleteChild;

@@ -55,7 +55,7 @@ public class NodeInfo{
 			}
 
 			//category entries
-			if(nodeArr[0] != string.Empty && nodeArr[0] != string.Empty){
+			if(nodeArr[0] != string.Empty){
 				category = nodeArr[0];
 				if(!nodes.ContainsKey(category)){
 					nodes.Add(category, new Dictionary<string, string>());

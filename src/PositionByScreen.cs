@@ -39,8 +39,7 @@ public class PositionByScreen : MonoBehaviour {
 		
 		// Converts screen pixels to UIRoot units; e.g. activeHeight 768 on a 1536-pixel screen
 		// gives 0.5.
-		float newScale = (uiRoot.activeHeight * 1.0f / Screen.height);
-		scaleFactor = newScale;
+		scaleFactor = (uiRoot.activeHeight * 1.0f / Screen.height);
 		
 		// Exact float comparison, so RePosition may run on most frames when values do not land
 		// exactly.

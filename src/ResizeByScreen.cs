@@ -73,9 +73,7 @@ public class ResizeByScreen : MonoBehaviour {
 	}
 	
 	void CheckSize() {
-		float newScale = (uiRoot.activeHeight * 1.0f / Screen.height);
-		
-		scaleFactor = newScale;
+		scaleFactor = (uiRoot.activeHeight * 1.0f / Screen.height);
 		if(scaleWidth) {
 			// Checks localScale.z for height because quads here are laid flat, with depth on z.
 			if(transform.localScale.x != (Screen.width * scaleFactor*percentWidth - widthPadding)) {
@@ -126,8 +124,7 @@ public class ResizeByScreen : MonoBehaviour {
 		transform.localScale = localScale;
 	}
 	void CheckSizeWidget() {
-		float newScale = (uiRoot.activeHeight * 1.0f / Screen.height);
-		scaleFactor = newScale;
+		scaleFactor = (uiRoot.activeHeight * 1.0f / Screen.height);
 		
 		if(scaleWidth) {
 			// Widget width is an int, so this test stays true whenever the float has a fraction;
@@ -158,17 +155,16 @@ public class ResizeByScreen : MonoBehaviour {
 	}
 	
 	void CheckSizePanel() {
-		float newScale = (uiRoot.activeHeight * 1.0f / Screen.height);
-		scaleFactor = newScale;
+		scaleFactor = (uiRoot.activeHeight * 1.0f / Screen.height);
 		// Clip range only matters when the panel clips; otherwise nothing is changed.
 		if(panel.clipping != UIDrawCall.Clipping.None) {
 			Vector4 clipRange = panel.clipRange;
 			if(scaleWidth) {
 				// z and w of clipRange are the clip width and height.
-				clipRange.z = (Screen.width * newScale * percentWidth - widthPadding);
+				clipRange.z = (Screen.width * scaleFactor * percentWidth - widthPadding);
 			}
 			if(scaleHeight) {
-				clipRange.w = Screen.height * newScale * percentHeight - heightPadding;
+				clipRange.w = Screen.height * scaleFactor * percentHeight - heightPadding;
 			}
 			
 			panel.clipRange = clipRange;

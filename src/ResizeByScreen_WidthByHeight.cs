@@ -36,9 +36,7 @@ public class ResizeByScreen_WidthByHeight : MonoBehaviour {
 		}
 		
 		// UIRoot units per screen pixel, based on the root's active height.
-		float newScale = (uiRoot.activeHeight * 1.0f / Screen.height);
-		
-		scaleFactor = newScale;
+		scaleFactor = (uiRoot.activeHeight * 1.0f / Screen.height);
 		
 		if(scaleWidth) {
 			if(transform.localScale.x != (Screen.width * scaleFactor*percentWidth - widthPadding)) {

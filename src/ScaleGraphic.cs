@@ -33,7 +33,7 @@ public class ScaleGraphic : MonoBehaviour {
 	
 	void UpdateScale(){
 		// Screen width in UIRoot units; e.g. 768/1536*2048 = 1024.
-		float newScale = (float)uir.activeHeight/(float)Screen.height*Screen.width;
+		float newScale = (float)uir.activeHeight/Screen.height*Screen.width;
 		float scale = 1f;
 		
 		if (widget != null) {

@@ -52,13 +52,13 @@ public class VRDinoAnimationEvents : MonoBehaviour {
 	public void Footstep(int _index){
 		Transform currentFoot = feetPositions[_index];
         AudioSource currentFootAudio = footstepSourcesDictionary[currentFoot];
-        currentFootAudio.clip = footstepSounds[UnityEngine.Random.Range(0, footstepSounds.Length)];
+        currentFootAudio.clip = footstepSounds[Random.Range(0, footstepSounds.Length)];
 		// Pitch varies 0.8 to 1.2 before scaling to avoid identical steps.
-		currentFootAudio.pitch = UnityEngine.Random.Range (.8f, 1.2f) * footstepPitchAdjustment;
+		currentFootAudio.pitch = Random.Range (.8f, 1.2f) * footstepPitchAdjustment;
         currentFootAudio.Play();
 		
 		if (kickUpDustOnStep) {
-	    	Destroy ((GameObject)Instantiate(footstepDustPrefab, currentFoot.transform.position, Quaternion.identity), 2f);
+	    	Destroy (Instantiate(footstepDustPrefab, currentFoot.transform.position, Quaternion.identity), 2f);
 		}
 		
 		float distance = Vector3.Distance(gameObject.transform.position,VRCamera.transform.position);
@@ -103,6 +103,6 @@ public class VRDinoAnimationEvents : MonoBehaviour {
 
 	public void SpawnExtraParticle(){
 		// Particles are destroyed after two seconds, so longer effects are cut short.
-		Destroy ((GameObject)Instantiate(extraParticlePrefab, extraParticlePosition.transform.position, Quaternion.identity), 2f);
+		Destroy (Instantiate(extraParticlePrefab, extraParticlePosition.transform.position, Quaternion.identity), 2f);
 	}
 }

@@ -121,7 +121,7 @@ public class VRModeInput : MonoBehaviour {
 	        foreach(AnimationState animState in dinoAnim.animation) {
 	            // Speed 0 freezes the animations in place rather than stopping them, so they
 	            // resume from the same pose.
-	            animState.speed =  (dinoAnimPlaying == true ? 1: 0);
+	            animState.speed =  (dinoAnimPlaying ? 1: 0);
             }
         }
         

@@ -110,7 +110,7 @@ public class Viewer : MonoBehaviour
                 {
                     objectPivotPositionByScreen.positionByX = -0.2f;
                     objectPivotPositionByScreen.positionByY = 0f;
-                    objectPivot.transform.localScale = Vector3.one * 1f;
+                    objectPivot.transform.localScale = Vector3.one;
                 }
             }
             else
@@ -131,7 +131,7 @@ public class Viewer : MonoBehaviour
                 {
                     objectPivotPositionByScreen.positionByX = 0f;
                     objectPivotPositionByScreen.positionByY = 0.175f;
-                    objectPivot.transform.localScale = Vector3.one * 1f;
+                    objectPivot.transform.localScale = Vector3.one;
                 }
             }
             else
@@ -279,12 +279,11 @@ public class Viewer : MonoBehaviour
         
         float start = Time.realtimeSinceStartup;
 
-        float pi = Mathf.PI;
         while (audio.isPlaying)
         {
             // The phase starts at 3π/2, so val begins at 0 and the button grows smoothly. One full
             // pulse of 1.0 to 1.2 takes 2 seconds of real time.
-            float val = Mathf.Sin((Time.realtimeSinceStartup - start) * pi + pi * 3f / 2f) * 0.5f + 0.5f;
+            float val = Mathf.Sin((Time.realtimeSinceStartup - start) * Mathf.PI + Mathf.PI * 3f / 2f) * 0.5f + 0.5f;
             audioPlaybackButton.transform.localScale = Vector3.one * (1f + val * 0.2f);
             yield return null;
         }
@@ -465,7 +464,7 @@ public class Viewer : MonoBehaviour
         string newPath = System.IO.Path.Combine(Application.persistentDataPath, oldPath);
         
         // A copy left by an earlier run is reused.
-        if (System.IO.File.Exists(newPath) == true)
+        if (System.IO.File.Exists(newPath))
         {
             activeNode.videoName = newPath;
             yield break;
