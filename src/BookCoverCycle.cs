@@ -78,10 +78,6 @@ public class BookCoverCycle : MonoBehaviour, ITrackableEventHandler {
     
     void Start()
     {
-        if (instance != null)
-        {
-            instance = this;
-        }
         // The last target to start becomes instance.
         instance = this;
         GetComponent<TrackableBehaviour>().RegisterTrackableEventHandler(this);

@@ -71,9 +71,9 @@ public class GyroCameraController : MonoBehaviour
 	{
 		if (fingerIndex != activeFingerIndex)
 			return;
-		Vector2 faVec = (fingerPos - new Vector2 (Screen.width / 2, Screen.height / 2)) * 2f / Screen.height;
+		Vector2 fingerOffset = (fingerPos - new Vector2 (Screen.width / 2, Screen.height / 2)) * 2f / Screen.height;
 		Vector3 dPos = dPadDongle.transform.parent.worldToLocalMatrix.MultiplyPoint (Vector3.up * UIRootHeight
-			+ new Vector3 (faVec.x, faVec.y));
+			+ new Vector3 (fingerOffset.x, fingerOffset.y));
 		if (dPos.sqrMagnitude > dPadRange * dPadRange) {
 			dPos = dPos.normalized * dPadRange;
 		}

@@ -12,7 +12,7 @@ public class GyroController : MonoBehaviour
 	private Quaternion baseOrientation = Quaternion.Euler (90, 0, 0);
 	private Quaternion baseOrientationRotationFix = Quaternion.identity;
 
-	private Quaternion referanceRotation = Quaternion.identity;
+	private Quaternion referenceRotation = Quaternion.identity;
 
 	protected void OnEnable ()
 	{
@@ -22,7 +22,7 @@ public class GyroController : MonoBehaviour
 
 	protected void Update ()
 	{
-		transform.localRotation = Quaternion.Slerp (transform.localRotation, cameraBase * (ConvertRotation (referanceRotation * Input.gyro.attitude) * Quaternion.identity), .35f);
+		transform.localRotation = Quaternion.Slerp (transform.localRotation, cameraBase * (ConvertRotation (referenceRotation * Input.gyro.attitude) * Quaternion.identity), .35f);
 	}
 
 	private void AttachGyro ()
@@ -80,7 +80,7 @@ public class GyroController : MonoBehaviour
 			yield return null;
 		}
 		yield return null;
-		CameraPivot.transform.localRotation = (Quaternion.Inverse (ConvertRotation (referanceRotation * Input.gyro.attitude)));
+		CameraPivot.transform.localRotation = (Quaternion.Inverse (ConvertRotation (referenceRotation * Input.gyro.attitude)));
 		Vector3 lookPoint = CameraPivot.transform.position + CameraPivot.transform.forward;
 		lookPoint.y = CameraPivot.transform.position.y;
 		CameraPivot.transform.LookAt (lookPoint);
@@ -94,6 +94,6 @@ public class GyroController : MonoBehaviour
 
 	private void RecalculateReferenceRotation ()
 	{
-		referanceRotation = Quaternion.Inverse (baseOrientation) * Quaternion.Inverse (calibration);
+		referenceRotation = Quaternion.Inverse (baseOrientation) * Quaternion.Inverse (calibration);
 	}
 }

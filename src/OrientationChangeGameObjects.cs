@@ -9,21 +9,21 @@ public class OrientationChangeGameObjects : MonoBehaviour {
 	public GameObject[] verticalObject;
 	public GameObject[] horizontalObject;
 
-	bool h = false;
+	bool isHorizontal = false;
 
 	/// <summary>
 	/// A square screen counts as vertical here; Update only switches on a strict inequality.
 	/// </summary>
 	void OnEnable() {
 		if (Screen.width > Screen.height) {
-			h = true;
+			isHorizontal = true;
 			foreach (GameObject g in verticalObject)
 				g.SetActive (false);
 			
 			foreach (GameObject g in horizontalObject)
 				g.SetActive (true);
 		} else {
-			h = false;
+			isHorizontal = false;
 			foreach (GameObject g in verticalObject)
 				g.SetActive (true);
 			
@@ -33,8 +33,8 @@ public class OrientationChangeGameObjects : MonoBehaviour {
 	}
 
 	void Update () {
-		if (h && Screen.width < Screen.height) {
-			h = false;
+		if (isHorizontal && Screen.width < Screen.height) {
+			isHorizontal = false;
 			foreach (GameObject g in verticalObject)
 				g.SetActive (true);
 			
@@ -42,8 +42,8 @@ public class OrientationChangeGameObjects : MonoBehaviour {
 				g.SetActive (false);
 		}
 		
-		if (!h && Screen.width > Screen.height) {
-			h = true;
+		if (!isHorizontal && Screen.width > Screen.height) {
+			isHorizontal = true;
 			foreach (GameObject g in verticalObject)
 				g.SetActive (false);
 			

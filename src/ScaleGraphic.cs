@@ -7,14 +7,14 @@ using UnityEngine;
 [ExecuteInEditMode]
 public class ScaleGraphic : MonoBehaviour {
 	
-	private UIRoot 		uir;
+	private UIRoot 		uiRoot;
 	private float 		setWidth;
 	public float 		setScale = 1f;
 	private UIWidget 	widget;
 	private float 		mScale = 1f;
 	
 	void OnEnable(){
-		uir = FindObjectOfType(typeof(UIRoot)) as UIRoot;
+		uiRoot = FindObjectOfType(typeof(UIRoot)) as UIRoot;
 		widget = GetComponent<UIWidget>();
 		if(widget != null){ transform.localScale = Vector3.one; }
 		setWidth = Screen.width;
@@ -33,7 +33,7 @@ public class ScaleGraphic : MonoBehaviour {
 	
 	void UpdateScale(){
 		// Screen width in UIRoot units; e.g. 768/1536*2048 = 1024.
-		float newScale = (float)uir.activeHeight/Screen.height*Screen.width;
+		float newScale = (float)uiRoot.activeHeight/Screen.height*Screen.width;
 		float scale = 1f;
 		
 		if (widget != null) {

@@ -11,7 +11,7 @@ public class TapMeBookMode : MonoBehaviour {
 	/// These flags are static, so hints that have been dismissed stay hidden when the scene reloads
 	/// in the same session.
 	/// </summary>
-	static bool covertapped;
+	static bool coverTapped;
 	static bool bookTapped;
     static bool digitalToyTapped; 
 
@@ -20,7 +20,7 @@ public class TapMeBookMode : MonoBehaviour {
 	/// </summary>
 	void Awake () {
 	    i = this;
-        if(covertapped) {
+        if(coverTapped) {
 			coverTapMe.SetActive(false);
 		}
 		else {
@@ -55,10 +55,10 @@ public class TapMeBookMode : MonoBehaviour {
     }
 	
 	public void CoverTapped () {
-		if(covertapped) {
+		if(coverTapped) {
 			return;
 		}
-		covertapped = true;
+		coverTapped = true;
 		coverTapMe.SetActive(false);
 	}
 	

@@ -132,11 +132,11 @@ public class VRModeInput : MonoBehaviour {
 			// With no current UIToggle, such as the call from Start, hints default to shown.
 			go.SetActive(UIToggle.current ? UIToggle.current.value : true);
 		}
-		foreach(VRDinoColliders go in colliders) {
+		foreach(VRDinoColliders dino in colliders) {
 			// overrideOutline is set when hints are off, and the outline width is 0.0125 when on,
 			// 0 when off.
-			go.overrideOutline = !(UIToggle.current ? UIToggle.current.value : true);
-			go.SetOutline((UIToggle.current ? UIToggle.current.value : true) ? 0.0125f : 0);
+			dino.overrideOutline = !(UIToggle.current ? UIToggle.current.value : true);
+			dino.SetOutline((UIToggle.current ? UIToggle.current.value : true) ? 0.0125f : 0);
 		}
 	}
 

@@ -13,9 +13,6 @@ public class VRTracking : MonoBehaviour, ITrackableEventHandler {
 	}
 
 	void Awake () {
-		if(instance != null){
-			instance = this;
-		}
 		instance = this;
 	}
 

@@ -379,7 +379,7 @@ public class Viewer : MonoBehaviour
         objectPivot.transform.localRotation = Quaternion.Euler(-15, 0, 0);
     }
     
-    void SpawnObject(string go)
+    void SpawnObject(string prefabName)
     {
         try
         {
@@ -400,7 +400,7 @@ public class Viewer : MonoBehaviour
         objectPivot.transform.rotation = Quaternion.identity;
         objectPivot.transform.localScale = Vector3.one;
         
-        GameObject resourceGo = Resources.Load(resourcesLoadPrefix + go, typeof(GameObject)) as GameObject;
+        GameObject resourceGo = Resources.Load(resourcesLoadPrefix + prefabName, typeof(GameObject)) as GameObject;
         GameObject obj = Instantiate(resourceGo) as GameObject;
         // The prefab's own local transform is reapplied after parenting, so placement is relative
         // to the pivot.
