@@ -101,7 +101,7 @@ public class DigitalToyUI : MonoBehaviour
 		while (t > 0)
 		{
 			// The Lerp goes from 1.5 at the start to 1 as t reaches 0, so the scale snaps up to
-			// 1.5 and then eases back toward 1, then line 741 sets it to 1.5 again.
+			// 1.5 and then eases back toward 1, then the line after the loop sets it to 1.5 again.
 			FocusedToy.mChild.transform.localScale = Vector3.one * Mathf.Lerp(1.5f, 1f, t / 0.5f);
 			t -= Time.deltaTime;
 			yield return null;

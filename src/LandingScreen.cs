@@ -6,7 +6,6 @@ public class LandingScreen : MonoBehaviour
 
 	public PositionByScreen panels;
 	public PositionByScreen backgroundParalax;
-	private float rat;
 	public float tweenTime = 0.25f;
 	public UISlider[] progressBarBook;
 	public string BookModeSceneName;
@@ -56,19 +55,16 @@ public class LandingScreen : MonoBehaviour
 
 	private IEnumerator TweenPanelTo (int pageIndex)
 	{
-		rat = 0.05f;
 		float start = panels.positionByX;
 		iTween.ValueTo (gameObject, iTween.Hash ("from", start, "to", pageIndex, "time", tweenTime,
 			"onupdatetarget", gameObject, "onupdate", "TweenPanels", "easetype", iTween.EaseType.spring));
 		yield return new WaitForSeconds (tweenTime);
-		rat = 0f;
 		panels.positionByX = pageIndex;
 		backgroundParalax.positionByX = pageIndex * 0.25f;
 	}
 
 	void TweenPanels (float newValue)
 	{
-		rat = newValue;
 		panels.positionByX = newValue;
 		backgroundParalax.positionByX = newValue * 0.25f;
 	}

@@ -17,7 +17,7 @@ public class VRModeInput : MonoBehaviour {
 
     VRDinoColliders lastOutlineObj;
 	/// <summary>
-	/// Starts true so the first ToggleTapMe-independent toggle pauses the animations.
+	/// Starts true so the first ToggleDinosaurAnimations pauses the animations.
 	/// </summary>
 	bool dinoAnimPlaying = true;
 
